@@ -1,0 +1,160 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Windows.Forms;
+using System.Text;
+
+namespace WebIO
+{
+    class ByteArgs : EventArgs
+    {
+        private int _downloaded;
+        private int _total;
+
+        public int downloaded
+        {
+            get { return _downloaded; }
+            set { _downloaded = value; }
+        }
+
+        public int total
+        {
+            get { return _total; }
+            set { _total = value; }
+        }
+    }
+
+    class webdata
+    {
+        public static string ErrorMessage = "";
+        public static bool Abort = false;
+        public static int chunkSize = 1024;
+
+        public static event BytesDownloadedEventHandler bytesDownloaded;
+
+        //************************************************************************
+
+        public static string readFromWeb(string URL, string file)
+        {
+            try
+            {
+                byte[] data = new byte[0];
+                WebRequest webRequest = WebRequest.Create(URL + file);
+                WebResponse webResponse = webRequest.GetResponse();
+                Stream readStream = webResponse.GetResponseStream();
+                byte[] chunk = new byte[chunkSize];
+                int total = (int)webResponse.ContentLength;
+
+                ByteArgs args = new ByteArgs();
+                args.downloaded = 0;
+                args.total = total;
+                int downloaded;
+                MemoryStream mStr = new MemoryStream();
+
+                while (!Abort)
+                {
+                    downloaded = readStream.Read(chunk, 0, chunk.Length);
+
+                    if (downloaded == 0)
+                    {
+                        args.downloaded = total;
+                        args.total = total;
+                        break;
+                    }
+
+                    mStr.Write(chunk, 0, downloaded);
+                    Application.DoEvents();
+                    args.downloaded = downloaded;
+                    args.total = total;
+                }
+
+                data = mStr.ToArray();
+                readStream.Close();
+                mStr.Close();
+
+                return System.Text.Encoding.Default.GetString(data);
+            }
+            catch(Exception ex)
+            {
+                ErrorMessage = ex.Message;
+                return "";
+            }
+        }
+
+
+
+        //************************************************************************
+
+        public static bool downloadFromWeb(string URL, string file, string targetFolder)
+        {
+            try
+            {
+                byte[] data = new byte[0];
+                WebRequest webRequest = WebRequest.Create(URL + file);
+                WebResponse webResponse = webRequest.GetResponse();
+                Stream readStream = webResponse.GetResponseStream();
+                byte[] chunk = new byte[chunkSize];
+                int total = (int)webResponse.ContentLength;
+
+                ByteArgs args = new ByteArgs();
+                args.downloaded = 0;
+                args.total = total;
+
+                if (bytesDownloaded != null) bytesDownloaded(args);
+
+                int downloaded;
+                MemoryStream mStr = new MemoryStream();
+
+                while (!Abort)
+                {
+                    downloaded = readStream.Read(chunk, 0, chunk.Length);
+
+                    if (downloaded == 0)
+                    {
+                        args.downloaded = total;
+                        args.total = total;
+                        if (bytesDownloaded != null) bytesDownloaded(args);
+                        break;
+                    }
+
+                    mStr.Write(chunk, 0, downloaded);
+                    Application.DoEvents();
+                    args.downloaded = downloaded;
+                    args.total = total;
+                    if (bytesDownloaded != null) bytesDownloaded(args);
+                }
+
+                data = mStr.ToArray();
+                readStream.Close();
+                mStr.Close();
+
+                if (!Abort)
+                {
+                    Sleep(100);
+                    FileStream fstr = new FileStream(targetFolder + file, FileMode.Create);
+                    fstr.Write(data, 0, data.Length);
+                    fstr.Close();
+                    return true;
+                }
+
+                return false;
+            }
+            catch (Exception ex)
+            {
+                ErrorMessage = ex.Message;
+                return false;
+            }
+        }
+
+        //************************************************************************
+
+        public static void Sleep(int milliseconds)
+        {
+            for (int i = 0; i < milliseconds; i++)
+            {
+                System.Threading.Thread.Sleep(1);
+                Application.DoEvents();
+            }
+        }
+    }
+}
