@@ -667,22 +667,22 @@ namespace TalraBex
                     }
                     else if (charHeight > (gAvgHeight * 5))
                     {
-                        charObj.ObjType = charObj.ObjType + 1;
+                        charObj.ObjType = cTypeText_5X;
                         cTypeText_5X_Count++;
                     }
                     else if (charHeight > (gAvgHeight * 4))
                     {
-                        charObj.ObjType = cTypeText_5X;
+                        charObj.ObjType = cTypeText_4X;
                         cTypeText_4X_Count++;
                     }
                     else if (charHeight > (gAvgHeight * 3))
                     {
-                        charObj.ObjType = cTypeText_4X;
+                        charObj.ObjType = cTypeText_3X;
                         cTypeText_3X_Count++;
                     }
                     else if (charHeight > (gAvgHeight * 2))
                     {
-                        charObj.ObjType = cTypeText_3X;
+                        charObj.ObjType = cTypeText_2X;
                         cTypeText_2X_Count++;
                     }
                     else

@@ -84,8 +84,8 @@ namespace TalraBex {
 
                 LinesGet_TOCRRESULTS();
 
-                clsTextFormatPlain f = new clsTextFormatPlain();
-                gTextOut = f.FormatTextRTF(frm, gTextOut, Bmp, AvgLineHeightNoPadding, collapseMargins);
+                clsTextFormatRtf f = new clsTextFormatRtf();
+                gTextOut = f.FormatText(frm, gTextOut, Bmp, AvgLineHeightNoPadding, collapseMargins);
                 }
 
             return gTextOut;
@@ -769,7 +769,8 @@ namespace TalraBex {
                             }
 
                         count = count + 1;
-                        sb.Append("");
+                        sb.AppendFormat("{0}\x1{1}\x1{2}\x1{3}\x1{4}\x1{5}\x1{5}\x1{5}\r", CHAR_SPACE,
+                            word.Rect.nLeft, word.Rect.nTop, word.Rect.nRight, word.Rect.nBottom, 0);
 
                         currentWord = currentWord.Next;
                         }
@@ -778,7 +779,8 @@ namespace TalraBex {
                     }
 
                 count = count + 1;
-                sb.Append("");
+                sb.AppendFormat("{0}\x1{1}\x1{2}\x1{3}\x1{4}\x1{5}\x1{5}\x1{5}\r", TOK_CHARLINE,
+                    line.Rect.nLeft, line.Rect.nTop, line.Rect.nRight, line.Rect.nBottom, 0);
 
                 this.lineObjs[x] = line;
                 }

@@ -56,10 +56,12 @@ namespace TalraBex
             this.StepName = new System.Windows.Forms.Label();
             this.pBar = new System.Windows.Forms.ProgressBar();
             this.labelImageName = new System.Windows.Forms.Label();
+            this.pictureImage = new System.Windows.Forms.PictureBox();
             this.rightPanel.SuspendLayout();
             this.gbObjects.SuspendLayout();
             this.panelStepName.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this.pictureBox1)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(this.pictureImage)).BeginInit();
             this.SuspendLayout();
             // 
             // rightPanel
@@ -86,6 +88,7 @@ namespace TalraBex
             this.btnRecognize.TabIndex = 17;
             this.btnRecognize.Text = "Recognize Image";
             this.btnRecognize.UseVisualStyleBackColor = true;
+            this.btnRecognize.Click += new System.EventHandler(this.btnRecognize_Click);
             // 
             // btnWords
             // 
@@ -95,6 +98,7 @@ namespace TalraBex
             this.btnWords.TabIndex = 16;
             this.btnWords.Text = "Color Words";
             this.btnWords.UseVisualStyleBackColor = true;
+            this.btnWords.Click += new System.EventHandler(this.btnWords_Click);
             // 
             // btnObjectsClear
             // 
@@ -104,6 +108,7 @@ namespace TalraBex
             this.btnObjectsClear.TabIndex = 14;
             this.btnObjectsClear.Text = "Clear Objects";
             this.btnObjectsClear.UseVisualStyleBackColor = true;
+            this.btnObjectsClear.Click += new System.EventHandler(this.btnObjectsClear_Click);
             // 
             // btnLines
             // 
@@ -113,6 +118,7 @@ namespace TalraBex
             this.btnLines.TabIndex = 15;
             this.btnLines.Text = "Color Lines";
             this.btnLines.UseVisualStyleBackColor = true;
+            this.btnLines.Click += new System.EventHandler(this.btnLines_Click);
             // 
             // btnLineFrags
             // 
@@ -122,6 +128,7 @@ namespace TalraBex
             this.btnLineFrags.TabIndex = 14;
             this.btnLineFrags.Text = "Color Line Frags";
             this.btnLineFrags.UseVisualStyleBackColor = true;
+            this.btnLineFrags.Click += new System.EventHandler(this.btnLineFrags_Click);
             // 
             // btnProcess
             // 
@@ -131,6 +138,7 @@ namespace TalraBex
             this.btnProcess.TabIndex = 0;
             this.btnProcess.Text = "Process Image";
             this.btnProcess.UseVisualStyleBackColor = true;
+            this.btnProcess.Click += new System.EventHandler(this.btnProcess_Click);
             // 
             // gbObjects
             // 
@@ -291,6 +299,7 @@ namespace TalraBex
             this.btnObjects.TabIndex = 13;
             this.btnObjects.Text = "Color Objects";
             this.btnObjects.UseVisualStyleBackColor = true;
+            this.btnObjects.Click += new System.EventHandler(this.btnObjects_Click);
             // 
             // panelStepName
             // 
@@ -344,6 +353,15 @@ namespace TalraBex
             this.labelImageName.TabIndex = 13;
             this.labelImageName.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
             // 
+            // pictureImage
+            // 
+            this.pictureImage.Location = new System.Drawing.Point(168, 1);
+            this.pictureImage.Name = "pictureImage";
+            this.pictureImage.Size = new System.Drawing.Size(581, 495);
+            this.pictureImage.SizeMode = System.Windows.Forms.PictureBoxSizeMode.Zoom;
+            this.pictureImage.TabIndex = 14;
+            this.pictureImage.TabStop = false;
+            // 
             // frmDiagnostics
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
@@ -353,6 +371,7 @@ namespace TalraBex
             this.Controls.Add(this.pBar);
             this.Controls.Add(this.panelStepName);
             this.Controls.Add(this.rightPanel);
+            this.Controls.Add(this.pictureImage);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedToolWindow;
             this.Name = "frmDiagnostics";
             this.Text = "Diagnostics";
@@ -361,6 +380,7 @@ namespace TalraBex
             this.gbObjects.PerformLayout();
             this.panelStepName.ResumeLayout(false);
             ((System.ComponentModel.ISupportInitialize)(this.pictureBox1)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this.pictureImage)).EndInit();
             this.ResumeLayout(false);
         }
 
@@ -393,5 +413,6 @@ namespace TalraBex
         private System.Windows.Forms.Label StepName;
         private System.Windows.Forms.ProgressBar pBar;
         private System.Windows.Forms.Label labelImageName;
+        private System.Windows.Forms.PictureBox pictureImage;
     }
 }

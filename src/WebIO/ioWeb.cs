@@ -24,6 +24,8 @@ namespace WebIO
         }
     }
 
+    delegate void BytesDownloadedEventHandler(ByteArgs e);
+
     class webdata
     {
         public static string ErrorMessage = "";

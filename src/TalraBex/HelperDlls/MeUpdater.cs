@@ -15,7 +15,7 @@ namespace TalraBex.HelperDlls
         static string magicNumber = "aag9786";
         static string className = "ProcLib.proc";
         static string updateListFileName = "manifest.mfl";
-        static string URL = "http://www.updates-server.example/updates/";
+        static string URL = System.Configuration.ConfigurationManager.AppSettings["UpdateURL"] ?? "http://www.updates-server.example/updates/";
 
         private static string ProgramDataFolder;
 
