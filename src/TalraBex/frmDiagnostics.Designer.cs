@@ -348,8 +348,8 @@ namespace TalraBex
             this.labelImageName.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
             this.labelImageName.Location = new System.Drawing.Point(60, 240);
             this.labelImageName.Name = "labelImageName";
-            this.labelImageName.Padding = new System.Windows.Forms.Padding(0, 0, 0, 20);
-            this.labelImageName.Size = new System.Drawing.Size(386, 10);
+            this.labelImageName.Padding = new System.Windows.Forms.Padding(0);
+            this.labelImageName.Size = new System.Drawing.Size(386, 20);
             this.labelImageName.TabIndex = 13;
             this.labelImageName.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
             // 

@@ -33,7 +33,13 @@ namespace MeHelperStub
                 File.Delete(waiting);
             }
 
-            ProcessStartInfo startInfo = new ProcessStartInfo(Path.Combine(appFolder, args[3]));
+            // The program comes back once this helper has ended: under Mono the helper runs on the
+            // program's runtime and name, and the program's single-instance check would find it.
+            // The program starts through its launcher (a runtime named after it) where there is one.
+            string launcher = Path.Combine(appFolder, Path.GetFileNameWithoutExtension(args[3]));
+            ProcessStartInfo startInfo = new ProcessStartInfo("/bin/sh",
+                "-c \"while kill -0 $0 2>/dev/null; do sleep 0.1; done; exec \\\"$@\\\"\" " + self + " " +
+                (File.Exists(launcher) ? "\"" + launcher + "\" " : "mono ") + "\"" + args[3] + "\"");
             startInfo.UseShellExecute = false;
             startInfo.WorkingDirectory = appFolder;
             Process.Start(startInfo);
