@@ -87,7 +87,8 @@ namespace TalraBex
                     MaxItems = (int)Setkey.GetValue("Max");
                 }
 
-                string[] keys = key.GetValueNames();
+                // Value names are "0", "1", ... in list order; the registry need not return them so.
+                string[] keys = key.GetValueNames().OrderBy(k => Convert.ToInt32(k)).ToArray();
 
                 foreach (string k in keys)
                 {
