@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 
 namespace TalraBex
@@ -126,34 +127,32 @@ namespace TalraBex
             UnlockBitmap();
         }
 
-        public void WordsColor()
+        /// <summary>
+        /// Paints the shapes of lists 1 to last, each list in a colour of its own.
+        /// </summary>
+        private void ListsColor(int last, Func<int, charObjectList> listAt)
         {
             LockBitmap();
-            for (int wIndex = 1; wIndex <= wordObjsLast; wIndex++)
+            for (int index = 1; index <= last; index++)
             {
-                ObjectsPaint(wordObjs[wIndex].charObjectsList, RandomColor());
+                ObjectsPaint(listAt(index), RandomColor());
             }
             UnlockBitmap();
+        }
+
+        public void WordsColor()
+        {
+            ListsColor(wordObjsLast, index => wordObjs[index].charObjectsList);
         }
 
         public void LineFragsColor()
         {
-            LockBitmap();
-            for (int lfIndex = 1; lfIndex <= lineFragObjsLast; lfIndex++)
-            {
-                ObjectsPaint(lineFragObjs[lfIndex].charObjectsList, RandomColor());
-            }
-            UnlockBitmap();
+            ListsColor(lineFragObjsLast, index => lineFragObjs[index].charObjectsList);
         }
 
         public void LinesColor()
         {
-            LockBitmap();
-            for (int lIndex = 1; lIndex <= lineObjsLast; lIndex++)
-            {
-                ObjectsPaint(lineObjs[lIndex].charObjectsList, RandomColor());
-            }
-            UnlockBitmap();
+            ListsColor(lineObjsLast, index => lineObjs[index].charObjectsList);
         }
     }
 }
