@@ -38,7 +38,6 @@ namespace TalraBex
             int height = Convert.ToInt32(key.GetValue("Height", 0));
             if (width > 0 && height > 0)
             {
-                m_parent.StartPosition = FormStartPosition.Manual;
                 m_parent.Bounds = new Rectangle(Convert.ToInt32(key.GetValue("Left", 0)),
                                                 Convert.ToInt32(key.GetValue("Top", 0)), width, height);
                 FormWindowState state = (FormWindowState)Convert.ToInt32(key.GetValue("WindowState", 0));
