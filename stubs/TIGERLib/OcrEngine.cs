@@ -1,5 +1,6 @@
 // Stand-in for the outside TIGERLib OCR engine: it hands the page on to Debian's tesseract (hOCR
 // with character boxes) and returns the character records that TalraBex's clsTextFormat reads.
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Globalization;
 using System.Net;
@@ -57,8 +58,7 @@ namespace TIGERLib
 
         private static string RecordsFromHocr(string hocr)
         {
-            StringBuilder records = new StringBuilder();
-            int count = 0;
+            List<string> records = new List<string>();
             string lineBox = null;
             string wordBox = null;
             int fontHeight = 0;
@@ -71,28 +71,28 @@ namespace TIGERLib
                 {
                     string text = WebUtility.HtmlDecode(span.Groups[4].Value);
                     if (text.Length == 0 || char.IsWhiteSpace(text[0])) continue;
-                    count += Record(records, text[0], Record1Based(title), fontHeight);
+                    records.Add(Record(text[0], Record1Based(title), fontHeight));
                     continue;
                 }
 
                 // A word ends where the next word or line starts, a line where the next line does.
-                if (wordBox != null) count += Record(records, ' ', wordBox, 0);
+                if (wordBox != null) records.Add(Record(' ', wordBox, 0));
                 wordBox = null;
                 if (kind == "ocrx_word")
                 {
                     wordBox = Record1Based(title);
                     continue;
                 }
-                if (lineBox != null) count += Record(records, TOK_CHARLINE, lineBox, 0);
+                if (lineBox != null) records.Add(Record(TOK_CHARLINE, lineBox, 0));
                 lineBox = Record1Based(title);
                 Match size = XSize.Match(title);
                 fontHeight = size.Success ? (int)double.Parse(size.Groups[1].Value, CultureInfo.InvariantCulture) : 0;
             }
-            if (wordBox != null) count += Record(records, ' ', wordBox, 0);
-            if (lineBox != null) count += Record(records, TOK_CHARLINE, lineBox, 0);
+            if (wordBox != null) records.Add(Record(' ', wordBox, 0));
+            if (lineBox != null) records.Add(Record(TOK_CHARLINE, lineBox, 0));
 
-            if (count == 0) return "";
-            return count.ToString(CultureInfo.InvariantCulture) + "\r" + records;
+            if (records.Count == 0) return "";
+            return records.Count.ToString(CultureInfo.InvariantCulture) + "\r" + string.Concat(records);
         }
 
         /// <summary>
@@ -102,16 +102,14 @@ namespace TIGERLib
         private static string Record1Based(string title)
         {
             Match box = Box.Match(title);
-            if (!box.Success) return "0\x1" + "0\x1" + "0\x1" + "0";
-            return (int.Parse(box.Groups[1].Value) + 1) + "\x1" + (int.Parse(box.Groups[2].Value) + 1) + "\x1" +
-                   box.Groups[3].Value + "\x1" + box.Groups[4].Value;
+            if (!box.Success) return string.Join(TOK_CHARPARAM.ToString(), 0, 0, 0, 0);
+            return string.Join(TOK_CHARPARAM.ToString(), int.Parse(box.Groups[1].Value) + 1,
+                               int.Parse(box.Groups[2].Value) + 1, box.Groups[3].Value, box.Groups[4].Value);
         }
 
-        private static int Record(StringBuilder records, char c, string box, int fontHeight)
+        private static string Record(char c, string box, int fontHeight)
         {
-            records.Append(c).Append(TOK_CHARPARAM).Append(box).Append(TOK_CHARPARAM)
-                   .Append(fontHeight).Append(TOK_CHARPARAM).Append('0').Append(TOK_CHARPARAM).Append('0').Append('\r');
-            return 1;
+            return string.Join(TOK_CHARPARAM.ToString(), c, box, fontHeight, 0, 0) + "\r";
         }
     }
 }
