@@ -48,8 +48,9 @@ namespace TalraBex.Tests
                     new Rectangle(300, 100, 3, 200),  // VLine
                     new Rectangle(400, 100, 6, 8),    // small text
                     new Rectangle(500, 100, 20, 30),  // text
-                    new Rectangle(540, 100, 20, 90),  // text twice the average height
-                    new Rectangle(600, 100, 400, 400) // graphics
+                    new Rectangle(540, 100, 20, 120), // text twice the average height (51)
+                    new Rectangle(600, 100, 400, 400),// graphics
+                    new Rectangle(1100, 100, 40, 300) // text five times the average height
                 })));
 
             Assert.Equal(BitmapAnalyzer.cTypeNoise, ShapeType(analyzer, 20, 100));
@@ -58,6 +59,7 @@ namespace TalraBex.Tests
             Assert.Equal(BitmapAnalyzer.cTypeSmallText, ShapeType(analyzer, 400, 100));
             Assert.Equal(BitmapAnalyzer.cTypeText, ShapeType(analyzer, 500, 100));
             Assert.Equal(BitmapAnalyzer.cTypeText_2X, ShapeType(analyzer, 540, 100));
+            Assert.Equal(BitmapAnalyzer.cTypeText_5X, ShapeType(analyzer, 1100, 100));
             Assert.Equal(BitmapAnalyzer.cTypeGraph, ShapeType(analyzer, 600, 100));
         }
 

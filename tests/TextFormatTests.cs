@@ -17,14 +17,14 @@ namespace TalraBex.Tests
             private readonly StringBuilder sb = new StringBuilder();
             private int count;
 
-            public Records Word(string text, int left, int top, int height = 30)
+            public Records Word(string text, int left, int top, int height = 30, bool space = true)
             {
                 foreach (char c in text)
                 {
                     Add(c, left, top, left + 19, top + height - 1);
                     left += 25;
                 }
-                Add(' ', left, top, left, top + height - 1);
+                if (space) Add(' ', left, top, left, top + height - 1);
                 return this;
             }
 
@@ -103,7 +103,7 @@ namespace TalraBex.Tests
         }
 
         [Fact]
-        public void AverageLineHeightCountsEachLineButTheLast()
+        public void AverageLineHeightCountsEveryLineSoAOneLinePageIsLaidOut()
         {
             string chars = new Records().Word("one", 100, 100, 30).Line().Word("two", 100, 200, 40).Line()
                                         .Word("three", 100, 300, 80).Line().ToString();
@@ -112,7 +112,49 @@ namespace TalraBex.Tests
                 clsTextFormat format = new clsTextFormat();
                 format.FormatTextPlain(form, chars, 300);
 
-                Assert.Equal(35, Page.Field<int>(format, "AvgLineHeightNoPadding"));
+                Assert.Equal(50, Page.Field<int>(format, "AvgLineHeightNoPadding"));
+            }
+            // Laid out, the line has no trailing space record.
+            Assert.Matches("^Only +one$", Assert.Single(Lines(Plain(new Records().Word("Only", 100, 100).Word("one", 250, 100).Line().ToString()))));
+        }
+
+        [Fact]
+        public void ALineRecordEndsAWordThatNoSpaceEnded()
+        {
+            string chars = new Records().Word("ab", 100, 100, space: false).Line()
+                                        .Word("cd", 600, 200, space: false).Line().ToString();
+            using (Form form = new Form())
+            using (Bitmap page = Page.Make(2550, 3300))
+            {
+                Assert.Matches("\nab\r\n(\r\n)* +cd$", new clsTextFormatPlain().FormatText(form, chars, 300, 30));
+                Assert.Matches(@"ab\\par\r\n(\\par\r\n)* +cd}$", new clsTextFormatRtf().FormatText(form, chars, page, 30));
+            }
+        }
+
+        [Fact]
+        public void RtfLaysOutCharacterCode255AndAPageNarrowerThanItsText()
+        {
+            string chars = new Records().Word("\u00ff", 100, 100).Word("Hello", 150, 100).Word("world", 300, 100).Line()
+                                        .Word("Second", 100, 200).Line().ToString();
+            using (Form form = new Form())
+            using (Bitmap narrow = Page.Make(100, 400))
+            {
+                string rtf = new clsTextFormat().FormatTextRtf(form, chars, narrow);
+
+                Assert.Matches(@"\\u255\? +Hello +world\\par", rtf);
+            }
+        }
+
+        [Fact]
+        public void ALineOfUntrustedCharactersLeavesThePageScaleAndFontAlone()
+        {
+            // Laid out, the line of 1s is wider than the 400 pixel page; it is left out of the page's scale.
+            string chars = new Records().Word("1111", 100, 100).Word("1111", 225, 100).Word("1111", 350, 100)
+                                        .Word("1111", 475, 100).Line().Word("ab", 100, 200).Line().ToString();
+            using (Form form = new Form())
+            using (Bitmap page = Page.Make(400, 400))
+            {
+                Assert.Contains("\\fs20 ", new clsTextFormat().FormatTextRtf(form, chars, page));
             }
         }
 

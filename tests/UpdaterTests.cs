@@ -136,6 +136,17 @@ namespace TalraBex.Tests
         }
 
         [Fact]
+        public void StartingAProgramToWaitForReturnsAfterItEnds()
+        {
+            string done = Path.GetTempPath() + "talrabex-waited-" + Guid.NewGuid().ToString("N");
+
+            Assert.True(MeUtils.ExecApp("/bin/sh", "-c \"sleep 1; touch " + done + "\"", false, true));
+
+            Assert.True(File.Exists(done));
+            File.Delete(done);
+        }
+
+        [Fact]
         public void TheHelperRunsOnlyWithAnUpdateWaiting()
         {
             Directory.CreateDirectory(DataFolder);

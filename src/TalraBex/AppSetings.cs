@@ -85,6 +85,7 @@ namespace TalraBex
                 if (Setkey != null)
                 {
                     MaxItems = (int)Setkey.GetValue("Max");
+                    Setkey.Close();
                 }
 
                 // Value names are "0", "1", ... in list order; the registry need not return them so.
@@ -119,6 +120,7 @@ namespace TalraBex
             Microsoft.Win32.RegistryKey Setkey = key.CreateSubKey("Settings");
 
             Setkey.SetValue("Max", MaxItems);
+            Setkey.Close();
 
             int i = 0;
             foreach (string item in Items)

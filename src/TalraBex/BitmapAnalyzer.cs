@@ -286,7 +286,7 @@ namespace TalraBex
                     pX = pixObj[pIndex].pCoords.X;
                     pY = pixObj[pIndex].pCoords.Y;
 
-                    // AddFirst stores pixels in reverse visit order. Only the bounding box is
+                    // AddFirst appends, so pixels are kept in visit order. Only the bounding box is
                     // derived from this list, so the order does not matter there.
                     charObjs[charObjectsLast].pixObjectsList.AddFirst(pixObj[pIndex]);
 
@@ -534,6 +534,8 @@ namespace TalraBex
             int lastMinHeight = 0;
             int repeatLimit = 1;
             int repeatCount = 0;
+            CharMinWidth = 0;
+            CharMinHeight = 0;
 
             // The first pass runs with minimums of 0, so every shape counts toward the average.
             // The minimums then become half the average size, and the second pass averages only
@@ -1229,8 +1231,8 @@ namespace TalraBex
             // The array is trimmed to the fragments actually made.
             lineFragObjsMax = lineFragObjsLast;
             Array.Resize<LINEFRAGOBJECT>(ref lineFragObjs, lineFragObjsMax + 1);
-            // AddFirst reversed the shape order inside each fragment, so the fragments are sorted
-            // again here. The sort also fills in the spacing statistics that WordsGet needs.
+            // AddFirst kept the line's sorted order inside each fragment. The fragments are sorted
+            // again here, and the sort also fills in the spacing statistics that WordsGet needs.
             this.LineFragsSortChars();
 
         } // LineFragsGet

@@ -439,7 +439,7 @@ namespace TalraBex {
                                         {
                                         paragraph.LineFragObjsList.AddFirst(lineFrag2);
                                         lineFrag2.HasParagraph = 1;
-                                        lineFrag.ParagraphIndex = this.paragraphObjsLast;
+                                        lineFrag2.ParagraphIndex = this.paragraphObjsLast;
                                         paragraph.Text = paragraph.Text + (lineFrag2.Text + CHAR_CR + " ");
                                         paragraph.LineFragCount = paragraph.LineFragCount + 1;
                                         paragraph.Rect = gRect;
@@ -805,10 +805,9 @@ namespace TalraBex {
             for (x = 1; x <= this.lineObjsLast; x++)
                 {
                 y = x + 1;
+                heights.Add(this.lineObjs[x].Rect.nBottom - lineObjs[x].Rect.nTop + 1);
                 if (y <= this.lineObjsLast)
                     {
-
-                    heights.Add(this.lineObjs[x].Rect.nBottom - lineObjs[x].Rect.nTop + 1);
 
                     Height = lineObjs[y].Rect.nBottom - lineObjs[x].Rect.nBottom;
                     Height2 = (lineObjs[x].Height) * LineHeightMult;

@@ -174,6 +174,7 @@ namespace TalraBex
 				rtf.PageMargins(pc.ToTwips((int) leftMarg), pc.ToTwips((int) rightMarg), 0, 0);
 				rtf.Font(fnt.Name, "fnil");
 				rtf.FontSize(fnt.Size * 2);
+				fnt.Dispose();
 				rtf.Append(gTextOut);
 				
 				gTextOut = rtf.ToString();
@@ -324,13 +325,14 @@ namespace TalraBex
 				while (n <= Results.Hdr.NumItems - 1)
 				{
 					col = (char) (Results.Item[n].OCRCha);
-					// TOK_CHARLINE starts a new line number and a space ends the current word.
-					// Consecutive spaces never create empty words. There is always at least one
-					// spare slot, because Word[i] is written before the next check.
+					// TOK_CHARLINE starts a new line number, and both it and a space end the current
+					// word. Consecutive separators never create empty words. There is always at least
+					// one spare slot, because Word[i] is written before the next check.
 					if (col == TOK_CHARLINE || col == CHAR_SPACE) {
 						if (col == TOK_CHARLINE) {
 							j = j + 1;
-						} else if (Word[i].Text != "") {
+						}
+						if (Word[i].Text != "") {
 							i = i + 1;
 							Word[i].Text = "";
 							if (i >= Word.Length - 1) Array.Resize(ref Word, i + WordAllocInc);
@@ -358,7 +360,7 @@ namespace TalraBex
 				lpABCFloat = new ABCFLOAT[256];
 				
 				// Spacing requirements
-				FmtHdrSize = (int) ((pppx * 6 / 11811) + 0.9999); // minimum low case string height to consider in pixels
+				FmtHdrSize = (int) ((pppx * 6 / 11811f) + 0.9999); // minimum low case string height to consider in pixels
 				
 				LgNumChars = 0;
 				LgFH = 0;
@@ -763,23 +765,27 @@ namespace TalraBex
 		/// </summary>
 		public float TextWidth(string txt)
 		{
-			Graphics g = Frm.CreateGraphics();
-			g.PageUnit = GraphicsUnit.Pixel;
-			
-			SizeF size = g.MeasureString(txt, Frm.Font, -1, StringFormat.GenericTypographic);
-			
-			return size.Width;
+			using (Graphics g = Frm.CreateGraphics())
+			{
+				g.PageUnit = GraphicsUnit.Pixel;
+				
+				SizeF size = g.MeasureString(txt, Frm.Font, -1, StringFormat.GenericTypographic);
+				
+				return size.Width;
+			}
 		}
 
 
 		public float TextHeight(string txt)
 		{
-			Graphics g = Frm.CreateGraphics();
-			g.PageUnit = GraphicsUnit.Pixel;
-			 
-			SizeF size = g.MeasureString(txt, Frm.Font, -1 , StringFormat.GenericTypographic);
-			
-			return size.Height;
+			using (Graphics g = Frm.CreateGraphics())
+			{
+				g.PageUnit = GraphicsUnit.Pixel;
+				 
+				SizeF size = g.MeasureString(txt, Frm.Font, -1 , StringFormat.GenericTypographic);
+				
+				return size.Height;
+			}
 		}
 	}
 

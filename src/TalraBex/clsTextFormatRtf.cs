@@ -297,6 +297,7 @@ namespace TalraBex
             // -1 marks that the count line has not been read yet. The first CR-separated record is
             // the item count.
             Results.Hdr.NumItems = -1;
+            AvgFontCount = 0;
             if (chars != "")
             {
                 string[] pElmZero = chars.Split(CHAR_CR);
@@ -341,8 +342,6 @@ namespace TalraBex
                 res = true;
             }
 
-            // AvgFontCount is never reset, so a second LoadResults on the same instance averages
-            // against the cumulative count.
             if (AvgFontCount > 0)
                 AvgFont = avgConf / AvgFontCount;
 
@@ -451,7 +450,7 @@ namespace TalraBex
                             {
                                 LIiC += 1;
                             }
-                            else if (WI[WiiC].Text != "")
+                            if (WI[WiiC].Text != "")
                             {
                                 WiiC += 1;
                                 WI[WiiC].Text = "";
@@ -493,11 +492,11 @@ namespace TalraBex
                         Array.Resize(ref WI, lenf);
 
                     // Init ABC Array
-                    abc = new ABCFLOAT[255];
+                    abc = new ABCFLOAT[256];
 
                     // Six ten-thousandths of a metre, rounded up in pixels. At 300 dpi: 11811 * 6
                     // / 11811 is 6, plus 0.9999, truncated gives 6.
-                    MinLineHt = (int)((dpiV2 * 6) / 11811 + 0.9999);
+                    MinLineHt = (int)((dpiV2 * 6) / 11811f + 0.9999);
 
                     avgWi = 0;
                     avgLi = 0;
@@ -546,8 +545,8 @@ namespace TalraBex
                         csz.cx = 0;
                         if (WI[WiiC].Text.Length == 1)
                         {
-                            // The character is truncated to one byte to index the 255-entry cache.
-                            // Code 255 or above 255 wraps or falls outside that range.
+                            // The character is truncated to one byte to index the 256-entry cache.
+                            // Codes above 255 wrap.
                             byteCh = (byte)WI[WiiC].Text[0];
                             if (abc[(int)byteCh].abcfB != 0)
                             {
@@ -567,8 +566,8 @@ namespace TalraBex
                         else
                         {
                             // Multi-character words take the full GDI extent, then remove the
-                            // first character's A and C spacing so that abcfB approximates the ink
-                            // width.
+                            // first character's A and the last character's C spacing so that abcfB
+                            // approximates the ink width.
                             if (GetTextExtentPoint32A(charhdc, WI[WiiC].Text, WI[WiiC].Text.Length, ref csz) != 0)
                             {
                                 WI[WiiC].abc.abcfA = 0;
@@ -589,9 +588,8 @@ namespace TalraBex
                                     }
                                 }
 
-                                // This reads the first character again, not the last, so the C
-                                // value subtracted belongs to the first character.
-                                byteCh = (byte)WI[WiiC].Text[0];
+                                // The C value subtracted belongs to the last character.
+                                byteCh = (byte)WI[WiiC].Text[WI[WiiC].Text.Length - 1];
                                 if (abc[byteCh].abcfB != 0)
                                 {
                                     WI[WiiC].abc.abcfC = abc[byteCh].abcfC;
@@ -772,7 +770,7 @@ namespace TalraBex
                                     LineHeight = LineBottom - LineTop;
                                     LineWidth = LineRight;
                                     totWords++;
-                                    if (breakLine)
+                                    if (WI[WiiC].excludeWord)
                                         badWords++;
                                 }
                                 WiiC++;
@@ -801,9 +799,8 @@ namespace TalraBex
                             LI[countLI].nheightTwips = docPixelConv.ToTwips(csz.cy);
                             LI[countLI].Text = newLine;
 
-                            // breakLine is cleared before each next word, so badWords only counts
-                            // the first word's flag. With totWords at 0 this division gives NaN,
-                            // and the NaN comparison fails.
+                            // badWords counts the line's words marked excluded. With totWords at 0
+                            // this division gives NaN, and the NaN comparison fails.
                             LineRatio = (float)badWords / totWords * 100;
                             if (LineRatio > 20)
                             {
@@ -836,9 +833,9 @@ namespace TalraBex
                         if (pStr.Substring(pStr.Length - 2, 2) == CHAR_CRLF)
                             pStr = pStr.Substring(0, pStr.Length - 2);
 
-                        // pageScale stays at 0 when no line qualified, and 0 is below 0.99. In
-                        // that case ScaleX becomes 0 and the loop repeats.
-                        if (pageScale < 0.99)  // if less than 1% smaller 
+                        // pageScale stays at 0 when no line qualified; the layout is then kept
+                        // as it is.
+                        if (pageScale > 0 && pageScale < 0.99)  // if less than 1% smaller 
                         {
                             ScaleX = pageScale;
 
@@ -896,6 +893,7 @@ namespace TalraBex
                 return pStr;
             }
 
+            CloseFont();
             return pStr;
         }
 
@@ -911,6 +909,7 @@ namespace TalraBex
             charhdc = charg.GetHdc();
 
             charfontSize = FontSize;
+            if (charFont != null) charFont.Dispose();
             charFont = new Font(FontName, charfontSize);
             // The previous font handle is kept so CloseFont can select it back.
             charoldfnt = SelectObject(charhdc, charFont.ToHfont());
@@ -932,8 +931,10 @@ namespace TalraBex
         {
             if (fontSize != charfontSize)
             {
+                Font oldFont = charFont;
                 charFont = new Font(FontName, fontSize, fStyle);
                 DeleteObject(SelectObject(charhdc, charFont.ToHfont()));
+                oldFont.Dispose();
             }
 
             charfontSize = fontSize;
@@ -992,18 +993,22 @@ namespace TalraBex
 
         public float TextWidth(string txt)
         {
-            Graphics g = Frm.CreateGraphics();
-            g.PageUnit = GraphicsUnit.Pixel;
-            // The generic typographic format measures without the default padding, so width
-            // differences like "H H" minus "HH" give the bare space width.
-            return g.MeasureString(txt, charFont, -1, StringFormat.GenericTypographic).Width;
+            using (Graphics g = Frm.CreateGraphics())
+            {
+                g.PageUnit = GraphicsUnit.Pixel;
+                // The generic typographic format measures without the default padding, so width
+                // differences like "H H" minus "HH" give the bare space width.
+                return g.MeasureString(txt, charFont, -1, StringFormat.GenericTypographic).Width;
+            }
         }
 
         public float TextHeight(string txt)
         {
-            Graphics g = Frm.CreateGraphics();
-            g.PageUnit = GraphicsUnit.Pixel;
-            return g.MeasureString(txt, charFont, -1, StringFormat.GenericTypographic).Height;
+            using (Graphics g = Frm.CreateGraphics())
+            {
+                g.PageUnit = GraphicsUnit.Pixel;
+                return g.MeasureString(txt, charFont, -1, StringFormat.GenericTypographic).Height;
+            }
         }
     }
 }

@@ -38,11 +38,12 @@ namespace WebIO
 
         public static string readFromWeb(string URL, string file)
         {
+            WebResponse webResponse = null;
             try
             {
                 byte[] data = new byte[0];
                 WebRequest webRequest = WebRequest.Create(URL + file);
-                WebResponse webResponse = webRequest.GetResponse();
+                webResponse = webRequest.GetResponse();
                 Stream readStream = webResponse.GetResponseStream();
                 byte[] chunk = new byte[chunkSize];
                 int total = (int)webResponse.ContentLength;
@@ -66,7 +67,7 @@ namespace WebIO
 
                     mStr.Write(chunk, 0, downloaded);
                     Application.DoEvents();
-                    args.downloaded = downloaded;
+                    args.downloaded += downloaded;
                     args.total = total;
                 }
 
@@ -74,12 +75,22 @@ namespace WebIO
                 readStream.Close();
                 mStr.Close();
 
+                if (Abort)
+                {
+                    ErrorMessage = "Aborted";
+                    return "";
+                }
+
                 return System.Text.Encoding.Default.GetString(data);
             }
             catch(Exception ex)
             {
                 ErrorMessage = ex.Message;
                 return "";
+            }
+            finally
+            {
+                if (webResponse != null) webResponse.Close();
             }
         }
 
@@ -89,11 +100,12 @@ namespace WebIO
 
         public static bool downloadFromWeb(string URL, string file, string targetFolder)
         {
+            WebResponse webResponse = null;
             try
             {
                 byte[] data = new byte[0];
                 WebRequest webRequest = WebRequest.Create(URL + file);
-                WebResponse webResponse = webRequest.GetResponse();
+                webResponse = webRequest.GetResponse();
                 Stream readStream = webResponse.GetResponseStream();
                 byte[] chunk = new byte[chunkSize];
                 int total = (int)webResponse.ContentLength;
@@ -121,7 +133,7 @@ namespace WebIO
 
                     mStr.Write(chunk, 0, downloaded);
                     Application.DoEvents();
-                    args.downloaded = downloaded;
+                    args.downloaded += downloaded;
                     args.total = total;
                     if (bytesDownloaded != null) bytesDownloaded(args);
                 }
@@ -133,9 +145,10 @@ namespace WebIO
                 if (!Abort)
                 {
                     Sleep(100);
-                    FileStream fstr = new FileStream(targetFolder + file, FileMode.Create);
-                    fstr.Write(data, 0, data.Length);
-                    fstr.Close();
+                    using (FileStream fstr = new FileStream(targetFolder + file, FileMode.Create))
+                    {
+                        fstr.Write(data, 0, data.Length);
+                    }
                     return true;
                 }
 
@@ -145,6 +158,10 @@ namespace WebIO
             {
                 ErrorMessage = ex.Message;
                 return false;
+            }
+            finally
+            {
+                if (webResponse != null) webResponse.Close();
             }
         }
 

@@ -75,7 +75,8 @@ namespace TalraBex.HelperDlls
                     foreach (string s in buff)
                     {
                         string[] chunk = s.Split(CHAR_PIPE);
-                        if (!localManifest.Contains(chunk[0]))
+                        // An entry is installed when a line of the local manifest names the same module.
+                        if (!Array.Exists(localManifest.Replace("\r", "").Split(CHAR_CR), l => l.Split(CHAR_PIPE)[0] == chunk[0]))
                         {
                             rslt = false;
                             string folder = chunk[0] + "/";

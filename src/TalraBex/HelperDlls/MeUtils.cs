@@ -42,7 +42,10 @@ namespace TalraBex.HelperDlls
 
             try
             {
-                System.Diagnostics.Process.Start(startInfo);
+                using (System.Diagnostics.Process proc = System.Diagnostics.Process.Start(startInfo))
+                {
+                    if (Wait && proc != null) proc.WaitForExit();
+                }
                 rslt = true;
             }
             catch
