@@ -286,9 +286,9 @@ namespace TalraBex
                     pX = pixObj[pIndex].pCoords.X;
                     pY = pixObj[pIndex].pCoords.Y;
 
-                    // AddFirst appends, so pixels are kept in visit order. Only the bounding box is
+                    // AddLast appends, so pixels are kept in visit order. Only the bounding box is
                     // derived from this list, so the order does not matter there.
-                    charObjs[charObjectsLast].pixObjectsList.AddFirst(pixObj[pIndex]);
+                    charObjs[charObjectsLast].pixObjectsList.AddLast(pixObj[pIndex]);
 
                     // look at neighboring pixels for new objects
                     if (pY > 1)
@@ -757,7 +757,7 @@ namespace TalraBex
                         LINEOBJECT lineObj = lineObjs[lineObjsLast];
                         lineObj.Index = lineObjsLast;
                         lineObj.charObjectsList = new charObjectList();
-                        lineObj.charObjectsList.AddFirst(charObj2);
+                        lineObj.charObjectsList.AddLast(charObj2);
                         lineObj.Rect.nLeft = charObj2.Rect.nLeft;
                         lineObj.Rect.nTop = charObj2.Rect.nTop;
                         lineObj.Rect.nRight = charObj2.Rect.nRight;
@@ -817,7 +817,7 @@ namespace TalraBex
                                             }
                                             if (lCharMerge == 1)
                                             {
-                                                lineObj.charObjectsList.AddFirst(charObj3);
+                                                lineObj.charObjectsList.AddLast(charObj3);
                                                 // Once marked, the shape is skipped by the outer
                                                 // loop and by later seeds, so each shape lands in at
                                                 // most one line.
@@ -946,7 +946,7 @@ namespace TalraBex
                                 {
                                     // Shapes are copied into line 1. Line 2 keeps its own list but
                                     // is cut off through Index 0.
-                                    lineObj1.charObjectsList.AddFirst(coHolder.Data);
+                                    lineObj1.charObjectsList.AddLast(coHolder.Data);
                                     coHolder = coHolder.Next;
                                 }
                                 if (lineObj2.Rect.nLeft < lineObj1.Rect.nLeft)
@@ -1069,7 +1069,7 @@ namespace TalraBex
                                 this.LineGetAverages(ref lineObj);
                                 if (inRangePct((float)cHeight, (float)lineObj.AvgCharHeight, 30.0f) == true)
                                 {
-                                    lineObj.charObjectsList.AddFirst(charObj);
+                                    lineObj.charObjectsList.AddLast(charObj);
                                     if (charObj.Rect.nLeft < lineObj.Rect.nLeft)
                                         lineObj.Rect.nLeft = charObj.Rect.nLeft;
                                     if (charObj.Rect.nTop < lineObj.Rect.nTop)
@@ -1106,7 +1106,7 @@ namespace TalraBex
 
         /// <summary>
         /// Sorts the line's shapes by left edge, ascending. It swaps the Data of nodes rather than
-        /// relinking them, which costs O(n²). The lists were built with AddFirst in no
+        /// relinking them, which costs O(n²). The lists were built with AddLast in no
         /// left-to-right order, and the gap tests in LineFragsGet read neighbours in this sorted
         /// order.
         /// </summary>
@@ -1201,7 +1201,7 @@ namespace TalraBex
                 charObjectListNode holder = lineObj.charObjectsList.First();
                 while (holder != null)
                 {
-                    lineFragObj.charObjectsList.AddFirst(holder.Data);
+                    lineFragObj.charObjectsList.AddLast(holder.Data);
                     if (holder.Next != null)
                     {
                         // A gap is measured from this shape's right edge to the next shape's left
@@ -1231,7 +1231,7 @@ namespace TalraBex
             // The array is trimmed to the fragments actually made.
             lineFragObjsMax = lineFragObjsLast;
             Array.Resize<LINEFRAGOBJECT>(ref lineFragObjs, lineFragObjsMax + 1);
-            // AddFirst kept the line's sorted order inside each fragment. The fragments are sorted
+            // AddLast kept the line's sorted order inside each fragment. The fragments are sorted
             // again here, and the sort also fills in the spacing statistics that WordsGet needs.
             this.LineFragsSortChars();
 
@@ -1419,7 +1419,7 @@ namespace TalraBex
                 charObjectListNode holder = lineFragObj.charObjectsList.First();
                 while (holder != null)
                 {
-                    wordObj.charObjectsList.AddFirst(holder.Data);
+                    wordObj.charObjectsList.AddLast(holder.Data);
                     if (holder.Next != null)
                     {
 

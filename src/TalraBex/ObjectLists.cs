@@ -1,7 +1,7 @@
 namespace TalraBex
 {
     /// <summary>
-    /// Singly linked list of a shape's pixels. As in wordStrctList, AddFirst appends at the tail.
+    /// Singly linked list of a shape's pixels. As in wordStrctList, AddLast appends at the tail.
     /// </summary>
     internal class pixObjectList
     {
@@ -13,7 +13,7 @@ namespace TalraBex
             return firstNode;
         }
 
-        internal void AddFirst(PIXOBJECT insertItem)
+        internal void AddLast(PIXOBJECT insertItem)
         {
             if (IsEmpty())
             {
@@ -33,7 +33,7 @@ namespace TalraBex
     }
 
     /// <summary>
-    /// Singly linked list of shapes in a line, fragment or word. AddFirst appends at the tail.
+    /// Singly linked list of shapes in a line, fragment or word. AddLast appends at the tail.
     /// </summary>
     internal class charObjectList
     {
@@ -50,7 +50,7 @@ namespace TalraBex
             return lastNode;
         }
 
-        internal void AddFirst(CHAROBJECT insertItem)
+        internal void AddLast(CHAROBJECT insertItem)
         {
             if (IsEmpty())
             {

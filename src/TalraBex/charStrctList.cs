@@ -24,7 +24,7 @@ namespace TalraBex
             return lastNode;
         }
 
-        internal void AddFirst(CHARSTRCT insertItem)
+        internal void AddLast(CHARSTRCT insertItem)
         {
             charStrctListNode gInsertPoint;
 
@@ -42,7 +42,7 @@ namespace TalraBex
             }
         }
 
-        private void AddLast(CHARSTRCT insertItem)
+        private void AddFirst(CHARSTRCT insertItem)
         {
             if (IsEmpty())
                 firstNode = lastNode = new charStrctListNode(insertItem);

@@ -188,7 +188,7 @@ namespace TalraBex {
                                         frag.WordCount = frag.WordCount + 1;
                                         x++;
                                         frag.Text = frag.Text + word.Text + " ";
-                                        frag.WordObjsList.AddFirst(word);
+                                        frag.WordObjsList.AddLast(word);
 
                                         frag.Width = frag.Rect.nRight - frag.Rect.nLeft;
                                         frag.Height = frag.Rect.nBottom - frag.Rect.nTop;
@@ -268,7 +268,7 @@ namespace TalraBex {
                                         word.CharCount = word.CharCount + 1;
                                         i++;
                                         word.Text = word.Text + charParts[0][0];
-                                        word.CharObjsList.AddFirst(c);
+                                        word.CharObjsList.AddLast(c);
 
                                         word.Width = word.Rect.nRight - word.Rect.nLeft;
                                         word.Height = word.Rect.nBottom - word.Rect.nTop;
@@ -349,7 +349,7 @@ namespace TalraBex {
                     paragraph = this.paragraphObjs[this.paragraphObjsLast];
                     paragraph.Index = this.paragraphObjsLast;
                     paragraph.LineFragObjsList = new lineFragStrctList();
-                    paragraph.LineFragObjsList.AddFirst(lineFrag);
+                    paragraph.LineFragObjsList.AddLast(lineFrag);
                     paragraph.Text = paragraph.Text + lineFrag.Text + CHAR_CR;
                     paragraph.LineFragCount = 1;
                     paragraph.Rect = lineFrag.Rect;
@@ -437,7 +437,7 @@ namespace TalraBex {
                                     if (ParagraphWillMerge(this.paragraphObjsLast, gRect)
                                         == false)
                                         {
-                                        paragraph.LineFragObjsList.AddFirst(lineFrag2);
+                                        paragraph.LineFragObjsList.AddLast(lineFrag2);
                                         lineFrag2.HasParagraph = 1;
                                         lineFrag2.ParagraphIndex = this.paragraphObjsLast;
                                         paragraph.Text = paragraph.Text + (lineFrag2.Text + CHAR_CR + " ");
@@ -534,7 +534,7 @@ namespace TalraBex {
                     LINESTRCT line = this.lineObjs[this.lineObjsLast];
                     line.Index = this.lineObjsLast;
                     line.LineFragObjsList = new lineFragStrctList();
-                    line.LineFragObjsList.AddFirst(lineFrag);
+                    line.LineFragObjsList.AddLast(lineFrag);
                     line.Text = line.Text + lineFrag.Text + " ";
                     line.LineFragCount = 1;
                     line.Rect = lineFrag.Rect;
@@ -605,7 +605,7 @@ namespace TalraBex {
                                     {
                                     if (LineFragNoneOnTop(line, lineFrag2))
                                         {
-                                        line.LineFragObjsList.AddFirst(lineFrag2);
+                                        line.LineFragObjsList.AddLast(lineFrag2);
                                         lineFrag2.HasLine = 1;
                                         line.Text = line.Text + lineFrag2.Text + " ";
                                         line.LineFragCount = line.LineFragCount + 1;
@@ -718,7 +718,7 @@ namespace TalraBex {
 
                 for (cnt = 0; cnt < line.LineFragCount; cnt++)
                     {
-                    lineFrags.AddFirst(frag[cnt]);
+                    lineFrags.AddLast(frag[cnt]);
                     line.Text = line.Text + frag[cnt].Text + " ";
                     }
 

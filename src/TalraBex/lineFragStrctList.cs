@@ -34,8 +34,8 @@ namespace TalraBex
          list manipulation members
          First - returns the 1st node in the list
          Last - Return the last node in the list
-         AddFirst - inserts the item at the end of the list, at the tail
-         AddLast - inserts the item at the beginning of the list, at the head
+         AddFirst - inserts the item at the beginning of the list, at the head
+         AddLast - inserts the item at the end of the list, at the tail
          RemoveFromFront - removes the first item in the list, from the head
          RemoveFromBack - removes the last item in the list, from the tail
          */
@@ -50,9 +50,9 @@ namespace TalraBex
         }
 
         /// <summary>
-        /// Despite the name, this appends at the tail, so items stay in insertion order.
+        /// This appends at the tail, so items stay in insertion order.
         /// </summary>
-        internal void AddFirst(LINEFRAGSTRCT insertItem)
+        internal void AddLast(LINEFRAGSTRCT insertItem)
         {
             if (IsEmpty())
             {
@@ -66,10 +66,10 @@ namespace TalraBex
         }
 
         /// <summary>
-        /// Despite the name, this prepends at the head. The tail only changes when the list was
+        /// This prepends at the head. The tail only changes when the list was
         /// empty.
         /// </summary>
-        internal void AddLast(LINEFRAGSTRCT insertItem)
+        internal void AddFirst(LINEFRAGSTRCT insertItem)
         {
             if (IsEmpty())
             {

@@ -34,8 +34,8 @@ namespace TalraBex
          list manipulation members
          First - returns the 1st node in the list
          Last - Return the last node in the list
-         AddFirst - inserts the item at the end of the list, at the tail
-         AddLast - inserts the item at the beginning of the list, at the head
+         AddFirst - inserts the item at the beginning of the list, at the head
+         AddLast - inserts the item at the end of the list, at the tail
          RemoveFromFront - removes the first item in the list, from the head
          RemoveFromBack - removes the last item in the list, from the tail
          */
@@ -50,10 +50,10 @@ namespace TalraBex
         }
 
         /// <summary>
-        /// Despite the name, this appends at the tail. Existing nodes keep their order, so repeated
+        /// This appends at the tail. Existing nodes keep their order, so repeated
         /// calls build the list in insertion order.
         /// </summary>
-        internal void AddFirst(WORDSTRCT insertItem)
+        internal void AddLast(WORDSTRCT insertItem)
         {
             if (IsEmpty())
             {
@@ -67,10 +67,10 @@ namespace TalraBex
         }
 
         /// <summary>
-        /// Despite the name, this prepends at the head. The tail is only set when the list was
+        /// This prepends at the head. The tail is only set when the list was
         /// empty.
         /// </summary>
-        internal void AddLast(WORDSTRCT insertItem)
+        internal void AddFirst(WORDSTRCT insertItem)
         {
             if (IsEmpty())
             {
