@@ -11,26 +11,26 @@ namespace TalraBex
     {
         // Members
         //-----------------------    
-        private PIXOBJECT l; // Data: an instance of an object of class PIXOBJECT
+        private PIXOBJECT data; // Data: an instance of an object of class PIXOBJECT
         /// <summary>
         /// Stays null when the node is built with the one-argument constructor, making it the end
         /// of the chain.
         /// </summary>
-        private pixObjectListNode n; // Link to the next pixObjectListNode.
+        private pixObjectListNode next; // Link to the next pixObjectListNode.
         // Accessors
         public PIXOBJECT Data
         {
-            get { return l; }
+            get { return data; }
             // The setter is private, so a node's data is fixed once it is constructed; only its
             // link can change afterwards.
-            private set { l = value; }
+            private set { data = value; }
         }
         public pixObjectListNode Next
         {
-            get { return n; }
+            get { return next; }
             // Public so the owning list can splice nodes in and out. A null value marks this node
             // as the tail.
-            set { n = value; }
+            set { next = value; }
         }
         // Constructors
         //-------------------------
@@ -64,21 +64,21 @@ namespace TalraBex
     {
         // Members
         //-----------------------    
-        private CHAROBJECT o; // Data: an instance of an object of class CHAROBJECT
-        private charObjectListNode p; // Link to the next charObjectListNode.
+        private CHAROBJECT data; // Data: an instance of an object of class CHAROBJECT
+        private charObjectListNode next; // Link to the next charObjectListNode.
         // Accessors
         public CHAROBJECT Data
         {
-            get { return o; }
+            get { return data; }
             // Unlike pixObjectListNode, this setter is public, so a list can swap the character
             // held by a node without relinking.
-            set { o = value; }
+            set { data = value; }
         }
         public charObjectListNode Next
         {
-            get { return p; }
+            get { return next; }
             // Public so the list can relink nodes. Null means this node is the tail.
-            set { p = value; }
+            set { next = value; }
         }
         // Constructors
         //-------------------------
