@@ -7,7 +7,7 @@ namespace TalraBex
 {
     internal partial class BitmapAnalyzer
     {
-        public const int BaseResoltuion = 300; // 300 DPI resolution
+        public const int BaseResolution = 300; // 300 DPI resolution
         public const int kMinWidthConst = 3;   // minimum width (in pixels) at 300 DPI
         public const int kMinHeightConst = 3;  // minimum height (in pixels) at 300 DPI
         /// <summary>
@@ -21,7 +21,7 @@ namespace TalraBex
         /// </summary>
         public const int CharVariancePct = 60;
         public const int LineVariancePct = 45;
-        public const double PunctuatioMarkRatio = 2.0;
+        public const double PunctuationMarkRatio = 2.0;
         public const int PunctuationVariancePct = 40;
         public const double CharOverlapPct = 30.0;
         public const int FragSpaceMult = 5;
@@ -125,15 +125,15 @@ namespace TalraBex
                 ImgHRes = b.HorizontalResolution;
                 ImgVRes = b.VerticalResolution;
                 // The source resolution is set to 96 DPI for the draw, so that DrawImage at a
-                // point copies pixels one to one instead of scaling by physical size. Lines 125
-                // and 126 then restore the original resolution on both bitmaps, so the DPI used by
+                // point copies pixels one to one instead of scaling by physical size. The last two
+                // lines then restore the original resolution on both bitmaps, so the DPI used by
                 // Analyze still reflects the scan.
                 b.SetResolution(96f, 96f);
                 // The copy is always 24 bits per pixel, so PixelData's three bytes per pixel match
                 // the locked memory whatever format the caller passed in.
                 Bitmap b2 = new Bitmap(b.Size.Width, b.Size.Height, PixelFormat.Format24bppRgb);
-                System.Drawing.Graphics g = System.Drawing.Graphics.FromImage((System.Drawing.Image)b2);
-                g.DrawImage((System.Drawing.Image)b, new Point(0, 0));                
+                System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(b2);
+                g.DrawImage(b, new Point(0, 0));                
                 _bitmap = b2;
                 g.Dispose();
                 _bitmap.SetResolution(ImgHRes, ImgVRes);
@@ -189,12 +189,12 @@ namespace TalraBex
         public void Analyze()
         {
             LockBitmap();
-            double ratioHRes = (this.ImgHRes / BaseResoltuion);
-            double ratioWRes = (this.ImgVRes / BaseResoltuion);
+            double ratioHRes = (this.ImgHRes / BaseResolution);
+            double ratioVRes = (this.ImgVRes / BaseResolution);
             // The 300 DPI noise size is scaled to the scan and truncated. At 600 DPI the ratio is
             // 2 and the minimum becomes 6. At 72 DPI it is 0.72 and the minimum becomes 0.
             kMinWidth = (int)(kMinWidthConst * ratioHRes);
-            kMinHeight = (int)(kMinHeightConst * ratioWRes);
+            kMinHeight = (int)(kMinHeightConst * ratioVRes);
 
             gAvgWidth = 0;
             gAvgHeight = 0;
@@ -297,8 +297,8 @@ namespace TalraBex
                         if (pX > 1)
                         {
                             // pixArray and the other pixel grids are indexed as [x, y], that is
-                            // column first, and 255 is treated as background.
-                            if (pixArray[pX - 1, pY - 1] != 255) // RGB_WHITE
+                            // column first, and RGB_WHITE is treated as background.
+                            if (pixArray[pX - 1, pY - 1] != RGB_WHITE)
                             {
                                 if (pixObjInlist[pX - 1, pY - 1] != 1)
                                 {
@@ -316,7 +316,7 @@ namespace TalraBex
                             }
                         }
                         // upper
-                        if (pixArray[pX, pY - 1] != 255) // RGB_WHITE
+                        if (pixArray[pX, pY - 1] != RGB_WHITE)
                         {
                             if (pixObjInlist[pX, pY - 1] != 1)
                             {
@@ -333,7 +333,7 @@ namespace TalraBex
                         // upper right
                         if (pX < pixArrayCols)
                         {
-                            if (pixArray[pX + 1, pY - 1] != 255) // RGB_WHITE
+                            if (pixArray[pX + 1, pY - 1] != RGB_WHITE)
                             {
                                 if (pixObjInlist[pX + 1, pY - 1] != 1)
                                 {
@@ -352,7 +352,7 @@ namespace TalraBex
                     // left
                     if (pX > 1)
                     {
-                        if (pixArray[pX - 1, pY] != 255) // RGB_WHITE
+                        if (pixArray[pX - 1, pY] != RGB_WHITE)
                         {
                             if (pixObjInlist[pX - 1, pY] != 1)
                             {
@@ -370,7 +370,7 @@ namespace TalraBex
                     // right
                     if (pX < pixArrayCols)
                     {
-                        if (pixArray[pX + 1, pY] != 255) // RGB_WHITE
+                        if (pixArray[pX + 1, pY] != RGB_WHITE)
                         {
                             if (pixObjInlist[pX + 1, pY] != 1)
                             {
@@ -390,7 +390,7 @@ namespace TalraBex
                     {
                         if (pX > 1)
                         {
-                            if (pixArray[pX - 1, pY + 1] != 255) // RGB_WHITE
+                            if (pixArray[pX - 1, pY + 1] != RGB_WHITE)
                             {
                                 if (pixObjInlist[pX - 1, pY + 1] != 1)
                                 {
@@ -406,7 +406,7 @@ namespace TalraBex
                             }
                         }
                         // lower
-                        if (pixArray[pX, pY + 1] != 255) // RGB_WHITE
+                        if (pixArray[pX, pY + 1] != RGB_WHITE)
                         {
                             if (pixObjInlist[pX, pY + 1] != 1)
                             {
@@ -423,7 +423,7 @@ namespace TalraBex
                         // lower right
                         if (pX < pixArrayCols)
                         {
-                            if (pixArray[pX + 1, pY + 1] != 255) // RGB_WHITE
+                            if (pixArray[pX + 1, pY + 1] != RGB_WHITE)
                             {
                                 if (pixObjInlist[pX + 1, pY + 1] != 1)
                                 {
@@ -913,7 +913,7 @@ namespace TalraBex
                                 // When one line is at least twice as tall as the other, as with a
                                 // row of punctuation beside text, the overlap needed is 40 percent
                                 // instead of 45.
-                                if (cHeightRatio >= PunctuatioMarkRatio)
+                                if (cHeightRatio >= PunctuationMarkRatio)
                                 {
                                     cVariancePct = PunctuationVariancePct;
                                 }
@@ -1067,7 +1067,7 @@ namespace TalraBex
                                 // The averages are computed again before each test, so they
                                 // include shapes attached earlier.
                                 this.LineGetAverages(ref lineObj);
-                                if (inRangePct((float)cHeight, (float)lineObj.AvgCharHeight, 30.0f) == true)
+                                if (inRangePct(cHeight, lineObj.AvgCharHeight, 30.0f) == true)
                                 {
                                     lineObj.charObjectsList.AddLast(charObj);
                                     if (charObj.Rect.nLeft < lineObj.Rect.nLeft)
@@ -1301,8 +1301,8 @@ namespace TalraBex
                 }
                 // These sizes are plain differences, one less than each shape's inclusive Width
                 // and Height.
-                charWidths.Add((double)(holder1.Data.Rect.nRight - holder1.Data.Rect.nLeft));
-                charHeights.Add((double)(holder1.Data.Rect.nBottom - holder1.Data.Rect.nTop));
+                charWidths.Add(holder1.Data.Rect.nRight - holder1.Data.Rect.nLeft);
+                charHeights.Add(holder1.Data.Rect.nBottom - holder1.Data.Rect.nTop);
             }
             // The statistics are set only when there is at least one positive gap. A single-shape
             // fragment keeps AvgCharSpacePix at 0.
@@ -1359,12 +1359,10 @@ namespace TalraBex
         {
             double average = getAverage(doubleList);
             double sumOfSquaresOfDifferences = 0;
-            double val;
             double variance, result;
             foreach (double d in doubleList)
             {
-                val = (double)d;
-                sumOfSquaresOfDifferences += val * val;
+                sumOfSquaresOfDifferences += d * d;
             }
             variance = sumOfSquaresOfDifferences / doubleList.Count;
             result = Math.Sqrt(variance - average * average);
@@ -1374,14 +1372,12 @@ namespace TalraBex
         private double getAverage(List<double> doubleList)
         {
             double sum = 0;
-            double val;
             foreach (double d in doubleList)
             {
-                val = (double)d;
-                sum += val;
+                sum += d;
             }
             // For an empty list this divides 0 by 0 and returns NaN, not zero.
-            return sum / (double)doubleList.Count;
+            return sum / doubleList.Count;
         }
 
         /// <summary>
@@ -1407,7 +1403,7 @@ namespace TalraBex
                 lineFragObj = lineFragObjs[lfIndex];
                 lfSpace = lineFragObj.AvgCharSpacePix;
                 // FragSpaceStdDevPct is used as a plain fraction (0.75), not as a percent.
-                spaceLimit = lfSpace + (lfSpace * (float)FragSpaceStdDevPct);
+                spaceLimit = lfSpace + (lfSpace * FragSpaceStdDevPct);
                 // A word takes the index, color and box of its fragment, so several words share
                 // the same Index.
                 wordObj.Index = lineFragObj.Index;
@@ -1439,11 +1435,11 @@ namespace TalraBex
                         {
                             if (holder.Data.Rect.nRight > holder.Next.Data.Rect.nRight)
                             {
-                                cSpace = (float)holder.Data.Rect.nRight;
+                                cSpace = holder.Data.Rect.nRight;
                             }
                             else 
                             {
-                                cSpace = (float) holder.Next.Data.Rect.nRight;
+                                cSpace = holder.Next.Data.Rect.nRight;
                             }
                         }
                         // Width is taken across the shapes gathered so far, and then a fresh word
