@@ -311,9 +311,9 @@ namespace TalraBex {
                     {
                     if (this.lineFragObjs[x].Rect.nTop > this.lineFragObjs[y].Rect.nTop)
                         {
-                        var gg = this.lineFragObjs[x];
+                        var lineFrag = this.lineFragObjs[x];
                         this.lineFragObjs[x] = this.lineFragObjs[y];
-                        this.lineFragObjs[y] = gg;
+                        this.lineFragObjs[y] = lineFrag;
                         }
                     }
                 }
@@ -324,7 +324,7 @@ namespace TalraBex {
             bool bOverlap;
             int x, y;
             int gLineFragLeft, gLineFragRight, gLineFragTop,
-                gLineFragBottom, gLineFragWidth, gLIneFragHeight;
+                gLineFragBottom, gLineFragWidth, gLineFragHeight;
 
             float percOverlap, baseHeight, topHeight;
 
@@ -374,7 +374,7 @@ namespace TalraBex {
                                 gLineFragRight = lineFrag2.Rect.nRight;
                                 gLineFragTop = lineFrag2.Rect.nTop;
                                 gLineFragBottom = lineFrag2.Rect.nBottom;
-                                gLIneFragHeight = lineFrag2.Height;
+                                gLineFragHeight = lineFrag2.Height;
                                 gLineFragWidth = lineFrag2.Width;
 
                                 if (gLineFragRight < gLeft)
@@ -405,7 +405,7 @@ namespace TalraBex {
                                 else
                                     {
                                     // Current line is below next line
-                                    baseHeight = gLineFragBottom + (gLIneFragHeight * 0.75f);
+                                    baseHeight = gLineFragBottom + (gLineFragHeight * 0.75f);
 
                                     // Is the top of the current line above the bottom of the
                                     // other line plus three quarters of its height?
@@ -512,7 +512,7 @@ namespace TalraBex {
             int y;
             int gLineTop, gLineBottom, gLineHeight;
             int gLineFragLeft, gLineFragRight, gLineFragTop,
-                 gLineFragBottom, gLineFragWidth, gLIneFragHeight;
+                 gLineFragBottom, gLineFragWidth, gLineFragHeight;
             float baseHeight, topHeight, percOverlap;
 
             // Use LineFrags and create LINE structs.
@@ -554,7 +554,7 @@ namespace TalraBex {
                                 {
                                 gLineFragTop = lineFrag2.Rect.nTop;
                                 gLineFragBottom = lineFrag2.Rect.nBottom;
-                                gLIneFragHeight = lineFrag2.Height;
+                                gLineFragHeight = lineFrag2.Height;
 
                                 if (gLineFragBottom < gLineTop)
                                     {
@@ -799,7 +799,7 @@ namespace TalraBex {
             float Height;
             float Height2;
 
-            List<double> Dbls = new List<double>();
+            List<double> bestHeights = new List<double>();
             List<double> heights = new List<double>();
 
             for (x = 1; x <= this.lineObjsLast; x++)
@@ -856,7 +856,7 @@ namespace TalraBex {
                     }
 
 
-                Dbls.Add(this.lineObjs[x].BestHeight);
+                bestHeights.Add(this.lineObjs[x].BestHeight);
 
                 if (High < this.lineObjs[x].Rect.nBottom)
                     High = this.lineObjs[x].Rect.nBottom;
@@ -864,8 +864,8 @@ namespace TalraBex {
 
             if (x > 1)
                 {
-                AvgLineHeight = (int)getAverage(Dbls);
-                AvgLineHeight_StdDev = (float)getStandardDeviation(Dbls);
+                AvgLineHeight = (int)getAverage(bestHeights);
+                AvgLineHeight_StdDev = (float)getStandardDeviation(bestHeights);
                 AvgLineHeightNoPadding = (int)getAverage(heights);
                 AvgLineHeightNoPadding_StdDev = (float)getStandardDeviation(heights);
                 }
@@ -897,7 +897,7 @@ namespace TalraBex {
                     if (y <= this.lineObjsLast)
                         {
                         Diff = this.lineObjs[y].Rect.nTop - line.Rect.nBottom;
-                        PelDiff = (float)((float)Diff / (float)AvgLineHeight);
+                        PelDiff = (float)Diff / AvgLineHeight;
                         PelDiff = (float)Math.Round(PelDiff, 0);
                         line.NumBlankLinesBelow = (int)PelDiff;
                         }
@@ -953,7 +953,7 @@ namespace TalraBex {
         public string PadWord(ref int cursorPos, string wordText, RECTSTRCT rect)
             // Return the padded word as return value...  Pass the wordText in wordText.
             // This holds and returns a cursor position...meaning, how far
-            // across the PapedWord are we?  In other words, how much padding so far?  Since
+            // across the PaddedWord are we?  In other words, how much padding so far?  Since
             // we're always workin left to right on the same line, and the Rect.nLeft of
             // a word gets passed in the rect parameter, we can calculate
             // if padding is needed, and if so, how much.
@@ -1022,9 +1022,8 @@ namespace TalraBex {
 
             foreach (double value in doubleList)
                 {
-                double zahl = (double)value;
                 sumOfDerivation +=
-                    zahl * zahl;
+                    value * value;
                 }
 
             double sumOfDerivationAverage =
@@ -1038,8 +1037,7 @@ namespace TalraBex {
 
             foreach (double value in doubleList)
                 {
-                double zahl = (double)value;
-                sum += zahl;
+                sum += value;
                 }
 
             return sum / doubleList.Count;
