@@ -81,7 +81,7 @@ namespace TalraBex
 		public const int gMINLONG = -2147483647;
 
 		
-		public const float LINE_ADJUST = (float) 1.45;
+		public const float LINE_ADJUST = 1.45f;
 
 
 		public const char TOK_CHARPARAM = '\u0001';
@@ -100,7 +100,7 @@ namespace TalraBex
 		private static extern IntPtr SelectObject(IntPtr hDC, IntPtr hObject);
 		
 		[DllImport("gdi32.dll", EntryPoint = "DeleteObject")]
-		private static extern int DeleteObject(IntPtr hDC);
+		private static extern int DeleteObject(IntPtr hObject);
 		
 		[DllImport("gdi32.dll", EntryPoint = "GetCharABCWidthsFloatA")]
 		private static extern int GetCharABCWidthsFloatA(IntPtr hdc, int iFirstChar, int iLastChar, ref ABCFLOAT lpABCF);
@@ -125,8 +125,8 @@ namespace TalraBex
 			FI.FormatText = true;  // True: Interprets results and preserves line spacing and proportional font widths
 			FI.LeftMargin = false;  // True: preserves left margin; False: left aligns to first character found
 			FI.CollapseY = false;   // True: truncates vertical white space; False: preserves some large amounts of vertical white space
-			FI.MinXSpaceFac = (float) 1.6;
-			FI.MinYSpaceFac = (float) 1.5;
+			FI.MinXSpaceFac = 1.6f;
+			FI.MinYSpaceFac = 1.5f;
 
 			if (LoadResults(chars))
 			{
@@ -154,8 +154,8 @@ namespace TalraBex
 			FI.FormatText = true;  // True: Interprets results and preserves line spacing and proportional font widths
 			FI.LeftMargin = false;  // True: preserves left margin; False: left aligns to first character found
 			FI.CollapseY = false;   // True: truncates vertical white space; False: preserves some large amounts of vertical white space
-			FI.MinXSpaceFac = (float) 1.6;
-			FI.MinYSpaceFac = (float) 1.5;
+			FI.MinXSpaceFac = 1.6f;
+			FI.MinYSpaceFac = 1.5f;
 
 			if (LoadResults(chars))
 			{
@@ -197,14 +197,14 @@ namespace TalraBex
 		{
 			
 			bool r = false;
-			int in_Renamed = 0;
+			int itemCount = 0;
 			int resItem;
 			
 			Results.Hdr.NumItems = - 1;
 
 			if (chars != "")
 			{
-				string[] lines = ((string) (chars)).Split(CHAR_CR);
+				string[] lines = chars.Split(CHAR_CR);
 				foreach (string line in lines)
 				{
 					if (Results.Hdr.NumItems == - 1)
@@ -218,20 +218,20 @@ namespace TalraBex
 						if (items[0] != "")
 						{
 							resItem = (int) items[0][0];
-							Results.Item[in_Renamed].OCRCha = (short) resItem;
+							Results.Item[itemCount].OCRCha = (short) resItem;
 							
 							// Coordinates become 0-based, and the dimensions count pixels
 							// inclusively: left 10 and right 19 give XPos 9 and XDim 10.
-							Results.Item[in_Renamed].XPos = (short) (Convert.ToInt32(items[1]) - 1);
-							Results.Item[in_Renamed].YPos = (short) (Convert.ToInt32(items[2]) - 1);
-							Results.Item[in_Renamed].XDim = (short) (Convert.ToInt32(items[3]) - Results.Item[in_Renamed].XPos);
-							Results.Item[in_Renamed].YDim = (short) (Convert.ToInt32(items[4]) - Results.Item[in_Renamed].YPos);
+							Results.Item[itemCount].XPos = (short) (Convert.ToInt32(items[1]) - 1);
+							Results.Item[itemCount].YPos = (short) (Convert.ToInt32(items[2]) - 1);
+							Results.Item[itemCount].XDim = (short) (Convert.ToInt32(items[3]) - Results.Item[itemCount].XPos);
+							Results.Item[itemCount].YDim = (short) (Convert.ToInt32(items[4]) - Results.Item[itemCount].YPos);
 							
-							in_Renamed = in_Renamed + 1;
+							itemCount = itemCount + 1;
 						}
 					}
 				}
-				Results.Hdr.NumItems = in_Renamed;
+				Results.Hdr.NumItems = itemCount;
 				r = true;
 			}
 
@@ -279,13 +279,13 @@ namespace TalraBex
 			int NumChars;
 			float PercentBad;
 			int FmtHdrSize;
-			string ScreenResFont_4DR = new string(' ', 1000);
+			string pad = new string(' ', 1000);
 			
 			int pppx;
 			SIZE resultsWidthSz = default(SIZE);
 			SIZE resultsHeightSz = default(SIZE);
 			
-			IntPtr fontHandle = default(IntPtr);
+			IntPtr hDC = default(IntPtr);
 			
 			System.Drawing.Graphics g = null;
 			
@@ -305,10 +305,10 @@ namespace TalraBex
 			g = frm.CreateGraphics();
 			g.PageUnit = GraphicsUnit.Pixel;
 			
-			fontHandle = g.GetHdc();
+			hDC = g.GetHdc();
 			// ToHfont creates a new GDI font. It is selected here and deleted at the end, after
 			// the old font has been put back.
-			IntPtr hOldFont = SelectObject(fontHandle, frm.Font.ToHfont());
+			IntPtr hOldFont = SelectObject(hDC, frm.Font.ToHfont());
 			TotalSuccess = false;
 			if (this.FI.FormatText)
 			{
@@ -424,7 +424,7 @@ namespace TalraBex
 						}
 						else
 						{
-							if (GetCharABCWidthsFloatA(fontHandle, charCode, charCode, ref lpABCFloat[charCode]) != 0)
+							if (GetCharABCWidthsFloatA(hDC, charCode, charCode, ref lpABCFloat[charCode]) != 0)
 							{
 								Word[i].abc = lpABCFloat[charCode];
 								gscx = (int) lpABCFloat[charCode].abcfB;
@@ -438,7 +438,7 @@ namespace TalraBex
 						// For longer words, the A space of the first character and the C space of
 						// the last are taken off the text extent. This leaves roughly the inked
 						// width, which is comparable with the scanned bounding box.
-						if (GetTextExtentPoint32A(fontHandle, Word[i].Text, Word[i].Text.Length, ref resultsWidthSz) != 0)
+						if (GetTextExtentPoint32A(hDC, Word[i].Text, Word[i].Text.Length, ref resultsWidthSz) != 0)
 						{
 							gscx = resultsWidthSz.cx;
 							gscy = resultsWidthSz.cy;
@@ -456,7 +456,7 @@ namespace TalraBex
 							}
 							else
 							{
-								if (GetCharABCWidthsFloatA(fontHandle, charCode, charCode, ref lpABCFloat[charCode]) != 0)
+								if (GetCharABCWidthsFloatA(hDC, charCode, charCode, ref lpABCFloat[charCode]) != 0)
 								{
 									Word[i].abc.abcfA = lpABCFloat[charCode].abcfA;
 									Word[i].abc.abcfB = Word[i].abc.abcfB - lpABCFloat[charCode].abcfA;
@@ -472,7 +472,7 @@ namespace TalraBex
 							}
 							else
 							{
-								if (GetCharABCWidthsFloatA(fontHandle, charCode, charCode, ref lpABCFloat[charCode]) != 0)
+								if (GetCharABCWidthsFloatA(hDC, charCode, charCode, ref lpABCFloat[charCode]) != 0)
 								{
 									Word[i].abc.abcfC = lpABCFloat[charCode].abcfC;
 									Word[i].abc.abcfB = Word[i].abc.abcfB - lpABCFloat[charCode].abcfC;
@@ -508,17 +508,17 @@ namespace TalraBex
 				if (LgNumChars != 0 && LgAvePixelsPerChar > 0)
 				{
 					
-					LgAvePixelsPerChar = (float) LgAvePixelsPerChar / LgNumChars;
+					LgAvePixelsPerChar = LgAvePixelsPerChar / LgNumChars;
 					
 					if (LgFH != 0 && LgAveLineHeight > 0)
 					{
-						LgAveLineHeight = (float) LgAveLineHeight / LgFH;
+						LgAveLineHeight = LgAveLineHeight / LgFH;
 					}
 					else
 					{
 						// Without any height samples, the line-height ratio is estimated as twice
 						// the width ratio.
-						LgAveLineHeight = (2 * (float) LgAvePixelsPerChar);
+						LgAveLineHeight = (2 * LgAvePixelsPerChar);
 					}
 					
 					// Measuring "H H" minus "HH" gives the width of a space. GenericTypographic
@@ -635,7 +635,7 @@ namespace TalraBex
 									// The number of spaces from the long blank string that fit in
 									// the remaining pixels becomes the space count. When nothing
 									// fits, the default count is kept.
-									if (GetTextExtentExPointA(fontHandle, ScreenResFont_4DR, ScreenResFont_4DR.Length, ScaledPos - nFit, ref nFit2, System.IntPtr.Zero, ref resultsHeightSz) != 0)
+									if (GetTextExtentExPointA(hDC, pad, pad.Length, ScaledPos - nFit, ref nFit2, System.IntPtr.Zero, ref resultsHeightSz) != 0)
 									{
 										if (nFit2 > 0)
 											InitSpaceCnt = nFit2;
@@ -646,7 +646,7 @@ namespace TalraBex
 							string sp = new string(' ', InitSpaceCnt);
 							fmtLine = fmtLine + sp + Word[i].Text;
 							
-							if (GetTextExtentPoint32A(fontHandle, fmtLine, fmtLine.Length, ref resultsHeightSz) != 0)
+							if (GetTextExtentPoint32A(hDC, fmtLine, fmtLine.Length, ref resultsHeightSz) != 0)
 							{
 								nFit = resultsHeightSz.cx;
 							}
@@ -698,9 +698,9 @@ namespace TalraBex
 			
 			// The original font must be restored before the created font is deleted, and both must
 			// happen before the DC is released.
-			DeleteObject(SelectObject(fontHandle, hOldFont));
+			DeleteObject(SelectObject(hDC, hOldFont));
 
-			g.ReleaseHdc(fontHandle);
+			g.ReleaseHdc(hDC);
 			g.Dispose();
 
 			return formattedResultsStr;

@@ -45,7 +45,7 @@ namespace TalraBex
         private static extern IntPtr SelectObject(IntPtr hDC, IntPtr hObject);
 
         [DllImport("gdi32.dll")]
-        private static extern int DeleteObject(IntPtr hDC);
+        private static extern int DeleteObject(IntPtr hObject);
 
         [DllImport("gdi32.dll")]
         private static extern int GetCharABCWidthsFloatA(IntPtr hdc, int iFirstChar, int iLastChar, ref ABCFLOAT lpABCF);
@@ -207,10 +207,10 @@ namespace TalraBex
             FontSize = 10;
             AvgFont = 12;
             AvgFontCount = 0;
-            LineHeightScale = (float)1.0;
-            ScaleX = (float)1.0;
-            ScaleY = (float)0.9;
-            PageWidthTwipsScale = (float)1.0;
+            LineHeightScale = 1.0f;
+            ScaleX = 1.0f;
+            ScaleY = 0.9f;
+            PageWidthTwipsScale = 1.0f;
             charfontSize = 0;
             charg = null;
         }
@@ -225,8 +225,6 @@ namespace TalraBex
             int pixPerInch = (int)Bmp.HorizontalResolution;
 
             PixelConverter pixConv = new PixelConverter(pixPerInch);
-            float width = pixConv.ToInches(Bmp.Width);
-            float height = pixConv.ToInches(Bmp.Height);
 
             PageWidthTwips = pixConv.ToTwips(Bmp.Width);
             // PageWidthTwipsScale is 1.0 from the constructor, so by default the page width stays
@@ -249,31 +247,29 @@ namespace TalraBex
                 FI.CollapseY = false;
             }
 
-            FI.MinXSpaceFac = (float)1.6;
-            FI.MinYSpaceFac = (float)1.5;
+            FI.MinXSpaceFac = 1.6f;
+            FI.MinYSpaceFac = 1.5f;
 
             if (LoadResults(chars))
             {
                 // The size passed here is doubled, consistent with the FontSize(charFont.Size * 2)
                 // call below. This builder is created before FormatResults, but the font is set
                 // again after, because FormatResults may shrink charFont.
-                RTFBuilder rtf = new RTFBuilder(FontName, (float)FontSize * 2, "fnil");
+                RTFBuilder rtf = new RTFBuilder(FontName, FontSize * 2, "fnil");
 
                 // Must run after LoadResults, and after FI is set, because it reads Results and
                 // the FI flags.
                 gTextOut = FormatResults(frm, Bmp, AvgLineHeight);
 
-                float WidthInches = pixConv.ToInches(MaxPageX - MinPageX);
-                float HeightInches = pixConv.ToInches(MaxPageY - MinPageY);
-                float letfMargin = MinPageX;
+                float leftMargin = MinPageX;
                 float topMargin = MinPageY;
                 // The computed margins are overwritten by a fixed 75 pixels on each side. Only
                 // that value reaches PageMargins.
-                letfMargin = 75;
+                leftMargin = 75;
                 topMargin = 75;
 
                 rtf.PaperSize(pixConv.ToTwips(Bmp.Width), pixConv.ToTwips(Bmp.Height));
-                rtf.PageMargins(pixConv.ToTwips((int)letfMargin), pixConv.ToTwips((int)topMargin), 0, 0);
+                rtf.PageMargins(pixConv.ToTwips((int)leftMargin), pixConv.ToTwips((int)topMargin), 0, 0);
                 // charFont is only set by InitFont, which FormatResults calls. This line therefore
                 // depends on FormatResults having run first.
                 rtf.Font(charFont.Name, "fnil");
@@ -292,7 +288,7 @@ namespace TalraBex
         {
             bool res = false;
             int item = 0;
-            float avgConf = 0;
+            float fontTotal = 0;
 
             // -1 marks that the count line has not been read yet. The first CR-separated record is
             // the item count.
@@ -300,37 +296,36 @@ namespace TalraBex
             AvgFontCount = 0;
             if (chars != "")
             {
-                string[] pElmZero = chars.Split(CHAR_CR);
+                string[] records = chars.Split(CHAR_CR);
 
-                foreach (string pString in pElmZero)
+                foreach (string record in records)
                 {
                     if (Results.Hdr.NumItems == -1)
                     {
-                        Results.Hdr.NumItems = Convert.ToInt32(pString);
+                        Results.Hdr.NumItems = Convert.ToInt32(record);
                         // The array is sized from the declared count. More character records than
                         // that overflow the array.
                         Results.Item = new TOCRRESULTSITEM[Results.Hdr.NumItems];
                     }
                     else
                     {
-                        string[] pString2 = pString.Split(TOK_CHARPARAM);
+                        string[] fields = record.Split(TOK_CHARPARAM);
                         // Empty records, such as a trailing empty piece after the last CR, are
                         // skipped and not counted.
-                        if (pString2[0] != "")
+                        if (fields[0] != "")
                         {
-                            char pch = pString2[0][0];
-                            Results.Item[item].OCRCha = (short)pString2[0][0];
+                            Results.Item[item].OCRCha = (short)fields[0][0];
                             // Input coordinates are 1-based and are stored 0-based. For example,
                             // an input X of 10 gives XPos 9.
-                            Results.Item[item].XPos = (short)(Convert.ToInt32(pString2[1]) - 1);
-                            Results.Item[item].YPos = (short)(Convert.ToInt32(pString2[2]) - 1);
+                            Results.Item[item].XPos = (short)(Convert.ToInt32(fields[1]) - 1);
+                            Results.Item[item].YPos = (short)(Convert.ToInt32(fields[2]) - 1);
                             // Field 3 is the right edge, so XDim equals the right edge minus the
                             // 0-based left. For example, X 10 to 14 gives XPos 9 and XDim 5.
-                            Results.Item[item].XDim = (short)(Convert.ToInt32(pString2[3]) - Results.Item[item].XPos);
-                            Results.Item[item].YDim = (short)(Convert.ToInt32(pString2[4]) - Results.Item[item].YPos);
+                            Results.Item[item].XDim = (short)(Convert.ToInt32(fields[3]) - Results.Item[item].XPos);
+                            Results.Item[item].YDim = (short)(Convert.ToInt32(fields[4]) - Results.Item[item].YPos);
                             // Field 6 is summed, and AvgFont ends up holding its mean over all
                             // loaded characters.
-                            avgConf += Convert.ToInt32(pString2[6]);
+                            fontTotal += Convert.ToInt32(fields[6]);
                             AvgFontCount++;
                             item++;
                         }
@@ -343,7 +338,7 @@ namespace TalraBex
             }
 
             if (AvgFontCount > 0)
-                AvgFont = avgConf / AvgFontCount;
+                AvgFont = fontTotal / AvgFontCount;
 
             return res;
         }
@@ -362,8 +357,8 @@ namespace TalraBex
             int LIiC = 0;
             int lnNo = 0;
             SIZE csz = new SIZE();
-            float avgWi = (float)0.0;
-            float avgLi = (float)0.0;
+            float avgWi = 0.0f;
+            float avgLi = 0.0f;
             int fit = 0;
             int nFit = 0;
             int gap = 0;
@@ -372,13 +367,13 @@ namespace TalraBex
             string pStr = null;
             int MaxGapX = 0;
             string newWord = "";
-            bool center = false;
+            bool sameLine = false;
             bool writeoutput = false;
-            bool breakLine = false;
+            bool badWord = false;
             int MaxX = 0;
             int lineTop = 0;
             int lineBottom = 0;
-            int lineWidth = 0;
+            int heightSamples = 0;
             int LineLeft = 0;
             int LineTop = 0;
             int LineRight = 0;
@@ -391,7 +386,7 @@ namespace TalraBex
             int nwidth = 0;
             int dpi = (int)Bmp.HorizontalResolution;
             int dpiv = (int)Bmp.VerticalResolution;
-            int PageWidth = 0;
+            int measuredWords = 0;
             float MinPageWidth = 0;
             float spaceWidth = 0;
             float spaceHeight = 0;
@@ -406,9 +401,9 @@ namespace TalraBex
 
 
             // Set Res in Results
-            int dpiV2 = (int)(((float)dpi / (float)2.54) * (float)100.0);
-            Results.Hdr.YPixelsPerInch = dpiV2;
-            Results.Hdr.XPixelsPerInch = dpiV2;
+            int pixPerMetre = (int)(((float)dpi / (float)2.54) * (float)100.0);
+            Results.Hdr.YPixelsPerInch = pixPerMetre;
+            Results.Hdr.XPixelsPerInch = pixPerMetre;
 
             PixelConverter pixelConv = new PixelConverter(dpi);
             PixelConverter docPixelConv = new PixelConverter(docDpiX);
@@ -419,7 +414,7 @@ namespace TalraBex
             {
                 // Init
                 thisCh = ' ';
-                center = false;
+                sameLine = false;
                 writeoutput = false;
 
                 if (FI.FormatText)
@@ -496,14 +491,14 @@ namespace TalraBex
 
                     // Six ten-thousandths of a metre, rounded up in pixels. At 300 dpi: 11811 * 6
                     // / 11811 is 6, plus 0.9999, truncated gives 6.
-                    MinLineHt = (int)((dpiV2 * 6) / 11811f + 0.9999);
+                    MinLineHt = (int)((pixPerMetre * 6) / 11811f + 0.9999);
 
                     avgWi = 0;
                     avgLi = 0;
 
                     for (WiiC = 0; WiiC <= (lenf - 1); WiiC++)
                     {
-                        breakLine = false;
+                        badWord = false;
                         bad = 0;
                         fit = 0;
 
@@ -532,7 +527,7 @@ namespace TalraBex
                         // word is marked excluded.
                         float badPercent = (float)bad / fit * 100;
                         if (badPercent > 20)
-                            breakLine = true;
+                            badWord = true;
 
                         // subtract page margins
                         if (!FI.LeftMargin)
@@ -548,7 +543,7 @@ namespace TalraBex
                             // The character is truncated to one byte to index the 256-entry cache.
                             // Codes above 255 wrap.
                             byteCh = (byte)WI[WiiC].Text[0];
-                            if (abc[(int)byteCh].abcfB != 0)
+                            if (abc[byteCh].abcfB != 0)
                             {
                                 WI[WiiC].abc = abc[byteCh];
                                 csz.cx = (int)(abc[byteCh].abcfB);
@@ -608,17 +603,17 @@ namespace TalraBex
                         }
 
                         float avgWidthPerChar = 0;
-                        WI[WiiC].excludeWord = breakLine;
-                        // Only non-excluded words with a measured width count toward PageWidth.
-                        // PageWidth later acts as the "any usable word" test.
-                        if (!breakLine && csz.cx > 0)
+                        WI[WiiC].excludeWord = badWord;
+                        // Only non-excluded words with a measured width count toward measuredWords.
+                        // measuredWords later acts as the "any usable word" test.
+                        if (!badWord && csz.cx > 0)
                         {
-                            PageWidth = PageWidth + 1;
+                            measuredWords = measuredWords + 1;
                             avgWi += csz.cx / ((float)WI[WiiC].MaxX - WI[WiiC].MinX + 1);
-                            avgWidthPerChar = avgWi / PageWidth;
+                            avgWidthPerChar = avgWi / measuredWords;
                             if ((csz.cy > 0) & (WI[WiiC].MaxY - WI[WiiC].MinY + 1 >= MinLineHt))
                             {
-                                lineWidth = lineWidth + 1;
+                                heightSamples = heightSamples + 1;
                                 avgLi += csz.cy / ((float)WI[WiiC].MaxY - WI[WiiC].MinY + 1);
                             }
                         }
@@ -628,8 +623,8 @@ namespace TalraBex
                     // The averages from the loop are discarded. The scale becomes screen DPI over
                     // image DPI. For example, 96 / 300 gives 0.32, then ScaleX and ScaleY are
                     // applied.
-                    avgWi = (float)((float)docDpiX / (float)dpi);
-                    avgLi = (float)((float)docDpiY / (float)dpiv) * 1;
+                    avgWi = (float)docDpiX / dpi;
+                    avgLi = (float)docDpiY / dpiv;
 
                     avgWi *= ScaleX;
                     avgLi *= ScaleY;
@@ -638,14 +633,14 @@ namespace TalraBex
                     countLI = 0;
 
                     int PageWidthTwipsMax = gMINLONG;
-                    if ((PageWidth > 0) && (avgWi > 0))
+                    if ((measuredWords > 0) && (avgWi > 0))
                     {
                         // A space's width is measured as the difference between "H H" and "HH", so
                         // that side bearings cancel out.
                         spaceWidth = TextWidth("H H") - TextWidth("HH");
                         spaceHeight = TextHeight(" ");
 
-                        // MinGapX is per pixel of word height. Line 916 multiplies it by the
+                        // MinGapX is per pixel of word height. The line loop multiplies it by the
                         // word's height to get the minimum horizontal gap that forces extra
                         // padding.
                         MinGapX = spaceWidth * FI.MinXSpaceFac / avgWi / spaceHeight;
@@ -723,10 +718,10 @@ namespace TalraBex
                             {
                                 // space between words
                                 if (WiiC > 0)
-                                    center = (bool)(WI[WiiC - 1].LineNo == lnNo);
+                                    sameLine = WI[WiiC - 1].LineNo == lnNo;
                                 else
-                                    center = false;
-                                if (center)
+                                    sameLine = false;
+                                if (sameLine)
                                 {
                                     gap = WI[WiiC].MinX - WI[WiiC - 1].MaxX;
                                     nwidth = 1;
@@ -774,7 +769,7 @@ namespace TalraBex
                                         badWords++;
                                 }
                                 WiiC++;
-                                breakLine = false;
+                                badWord = false;
                                 if (WiiC >= lenf)
                                     break;
                             } 
@@ -789,7 +784,7 @@ namespace TalraBex
                             LI[countLI].Bottom = LineBottom;
                             LI[countLI].width = LineWidth;
                             LI[countLI].height = LineHeight;
-                            // csz holds the extent of the whole rendered line from line 931,
+                            // csz holds the extent of the whole rendered line from the last measure,
                             // giving the line's width in screen pixels.
                             LI[countLI].nwidth = csz.cx;
                             LI[countLI].nheight = csz.cy;
@@ -801,7 +796,7 @@ namespace TalraBex
 
                             // badWords counts the line's words marked excluded. With totWords at 0
                             // this division gives NaN, and the NaN comparison fails.
-                            LineRatio = (float)badWords / totWords * 100;
+                            LineRatio = badWords / totWords * 100;
                             if (LineRatio > 20)
                             {
                                 LI[countLI].excludeLine = true;
@@ -849,8 +844,8 @@ namespace TalraBex
                                     firstLargerFontSize = 0;
                                 }
                             }
-                            // The layout is discarded and redone. Each pass reruns InitFont, which
-                            // creates a new Graphics and DC without closing the previous one.
+                            // The layout is discarded and redone in the same DC, with the font
+                            // and scale set above.
                             pStr = "";
                             firstLargerFontSize++;
                             // go back and process input at new size/scale
