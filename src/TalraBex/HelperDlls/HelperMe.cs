@@ -8,7 +8,7 @@ namespace TalraBex.HelperDlls
     {
         static string ApplicationFolder = Application.StartupPath + "\\";
         static string Helper = "mehelper.exe";
-        static string mn = "aag9786";
+        static string magicNumber = "aag9786";
         static string AppExe = Environment.GetCommandLineArgs()[0];
         private static string ProgramDataFolder;
 
@@ -20,15 +20,15 @@ namespace TalraBex.HelperDlls
 
             try
             {
-                string[] temp = Directory.GetFiles(ProgramDataFolder, "@_*");
-                if (temp.GetLength(0) > 0)
+                string[] pendingFiles = Directory.GetFiles(ProgramDataFolder, "@_*");
+                if (pendingFiles.GetLength(0) > 0)
                 {
                     string lic = "false";
                     if (Globals.gVars.hasLicense) lic = "true";
 
-                    System.Diagnostics.Process proccom = System.Diagnostics.Process.GetCurrentProcess();
+                    System.Diagnostics.Process currentProcess = System.Diagnostics.Process.GetCurrentProcess();
 
-                    string args = mn + " " + proccom.ProcessName + " @_Rename " + Path.GetFileName(AppExe) + " " + lic;
+                    string args = magicNumber + " " + currentProcess.ProcessName + " @_Rename " + Path.GetFileName(AppExe) + " " + lic;
 
                     if (MeUtils.NeedsPermissionsFolder("")) useadmin = true;
                     MeUtils.ExecApp(Helper, args, useadmin);
@@ -46,26 +46,22 @@ namespace TalraBex.HelperDlls
 
     class MeTools
     {
-        string mn = "aag9786";
+        string magicNumber = "aag9786";
         static string ApplicationFolder = Application.StartupPath + "\\";
 
         public void Run()
         {
-            string k = GetProductVersion();
+            string version = GetProductVersion();
             string lic = "false";
             if (Globals.gVars.hasLicense) lic = "true";
             string dllFile = ApplicationFolder + "metools.dll";
             string className = "MeTools.Tools";
-            bool rslt = MeUtils.ExecDllNoLock(dllFile, className, mn + "|" + k + "|" + lic);
+            MeUtils.ExecDllNoLock(dllFile, className, magicNumber + "|" + version + "|" + lic);
         }
 
         private string GetProductVersion()
         {
-            string k = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version.ToString();
-            System.Reflection.Assembly asb = System.Reflection.Assembly.GetExecutingAssembly();
-            System.Diagnostics.FileVersionInfo fvInfo = System.Diagnostics.FileVersionInfo.GetVersionInfo(asb.Location);
-            string productV = fvInfo.ProductVersion;
-            return k;
+            return System.Reflection.Assembly.GetExecutingAssembly().GetName().Version.ToString();
         }
     }
 }

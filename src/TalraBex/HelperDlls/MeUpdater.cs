@@ -8,7 +8,7 @@ namespace TalraBex.HelperDlls
 {
     class MeUpdater
     {
-        const char CHAR_CR = (char)10;
+        const char CHAR_LF = (char)10;
         const char CHAR_PIPE = (char)124;
         const char CHAR_COMMA = (char)44;
 
@@ -70,13 +70,13 @@ namespace TalraBex.HelperDlls
                 remoteManifest = remoteManifest.Replace("\r", "");
                 if (remoteManifest != null && remoteManifest != "")
                 {
-                    string[] buff = remoteManifest.Split(CHAR_CR);
+                    string[] buff = remoteManifest.Split(CHAR_LF);
 
                     foreach (string s in buff)
                     {
                         string[] chunk = s.Split(CHAR_PIPE);
                         // An entry is installed when a line of the local manifest names the same module.
-                        if (!Array.Exists(localManifest.Replace("\r", "").Split(CHAR_CR), l => l.Split(CHAR_PIPE)[0] == chunk[0]))
+                        if (!Array.Exists(localManifest.Replace("\r", "").Split(CHAR_LF), l => l.Split(CHAR_PIPE)[0] == chunk[0]))
                         {
                             rslt = false;
                             string folder = chunk[0] + "/";
