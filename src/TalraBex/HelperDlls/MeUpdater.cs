@@ -71,12 +71,13 @@ namespace TalraBex.HelperDlls
                 if (remoteManifest != null && remoteManifest != "")
                 {
                     string[] buff = remoteManifest.Split(CHAR_LF);
+                    string[] localEntries = localManifest.Replace("\r", "").Split(CHAR_LF);
 
                     foreach (string s in buff)
                     {
                         string[] chunk = s.Split(CHAR_PIPE);
                         // An entry is installed when a line of the local manifest names the same module.
-                        if (!Array.Exists(localManifest.Replace("\r", "").Split(CHAR_LF), l => l.Split(CHAR_PIPE)[0] == chunk[0]))
+                        if (!Array.Exists(localEntries, l => l.Split(CHAR_PIPE)[0] == chunk[0]))
                         {
                             rslt = false;
                             string folder = chunk[0] + "/";
